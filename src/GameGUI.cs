@@ -138,6 +138,7 @@ public class GameGUI : MonoBehaviour {
 			tx_Fade.SetActive(true);
 			TweenAlpha.Begin(tx_Fade,0f,1f);
 			levelSelectPage = 0;
+			playing = false;
 			GoToMain();
 		} else if (l >= 2){
 			//If we move to a game screen, make sure we remove the fade
@@ -273,6 +274,7 @@ public class GameGUI : MonoBehaviour {
 		Time.timeScale = 1;
 		scrn_Pause.SetActive(false);
 		scrn_Options.SetActive(false);
+		scrn_Play.SetActive(true);
 		TipsGO.SetActive(true);
 		paused = false;
 	}
