@@ -228,8 +228,9 @@ public class GameGUI : MonoBehaviour {
 
 			Debug.Log("Moving the pages");
 
-			// Page 0 snaps to the centre and the rest wait off to the right, matching
-			// levelSelectPage being reset to 0 on the menu load.
+			// Page 0 snaps to the centre and the rest wait off to the right, so the page count
+			// starts again at 0.
+			levelSelectPage = 0;
 			for(int i=0;i<levelSelectPages.Length;i++){
 
 				Debug.Log("Setting up level placement");
@@ -408,11 +409,12 @@ public class GameGUI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Ignores its argument and unlocks the first locked level in array order.
+	/// Unlocks the level at the given index if it is still locked; an index past the last level
+	/// unlocks nothing.
 	/// </summary>
 	public void UnlockLevel(int level){
 		for(int i = 0; i < levels.Length; i++){
-			if(levels[i].IsLocked()){
+			if(i == level && levels[i].IsLocked()){
 				Debug.Log("Unlocking Level " + (i-1));
 				levels[i].Unlock();
 				break;

@@ -35,7 +35,8 @@ public class Loader : MonoBehaviour {
 	public void addGhost(GhostRecord g){
 		ghosts[numGhosts] = g;
 		numGhosts++;
-		gui.updateGhostCount(getLives());
+		if(gui!=null)
+			gui.updateGhostCount(getLives());
 		// Grows by 5 once full, so the next addGhost always has a free slot.
 		if(numGhosts == ghosts.Length){
 			GhostRecord[] newGhosts = new GhostRecord[ghosts.Length + 5];
@@ -69,10 +70,12 @@ public class Loader : MonoBehaviour {
 	}
 	
 	public void nextLevel(){
-		// Level index is scene minus 2, since levels start at scene 2; the score is
-		// lives+3-numGhosts.
-		gui.SetLevelScore(Application.loadedLevel-2,lives+3-numGhosts);
-		gui.UnlockLevel(Application.loadedLevel+2);
+		// Level index is scene minus 2, since levels start at scene 2, so the next level's is scene
+		// minus 1; the score is lives+3-numGhosts.
+		if(gui!=null){
+			gui.SetLevelScore(Application.loadedLevel-2,lives+3-numGhosts);
+			gui.UnlockLevel(Application.loadedLevel-1);
+		}
 		resetGhosts();
 		// After the last scene the game returns to the menu scene.
 		if(Application.loadedLevel == Application.levelCount-1){

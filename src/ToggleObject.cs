@@ -46,6 +46,8 @@ public class ToggleObject : MonoBehaviour {
 	}
 
 	public void SetColorToggleObject(Color c) {
+		// Keeps the alpha that shows whether the target is solid.
+		c.a = tSprite.color.a;
 		tSprite.color = c;
 	}
 }

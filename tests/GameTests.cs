@@ -86,6 +86,8 @@ public class GameTests {
 		Assert.Equal(800, X("Page 2"));
 		Assert.False(prev.isEnabled);
 		Assert.True(next.isEnabled);
+		Do("click Next Page", "wait 50", "click Levels Back", "wait 80", "click Play", "wait 80", "click Next Page", "wait 50");
+		Assert.Equal(0, X("Page 2"));
 	}
 
 	[Fact]
@@ -181,6 +183,14 @@ public class GameTests {
 		Key("Escape");
 		Assert.Equal(1, Time.timeScale);
 		Assert.False(Obj("Pause Screen").activeSelf);
+		// A level started without the menu plays through its ghosts to the next level.
+		UnityEngine.Object.Destroy(Obj("UI Root"));
+		UnityEngine.Object.Destroy(Obj("Loader"));
+		Application.LoadLevel("Level 1");
+		Do("wait 6");
+		SolveLevel1();
+		Assert.Equal("Level 2", Application.loadedLevelName);
+		Assert.DoesNotContain("Exception", output.ToString());
 	}
 
 	[Fact]
@@ -209,6 +219,17 @@ public class GameTests {
 		Assert.False(wall.enabled);
 		Assert.Equal(new Color(0.6392157f, 0.2156863f, 0.2156863f, 0.05f), Get<SpriteRenderer>("Wall").color);
 		Assert.Equal(Get<SpriteRenderer>("Plate").color.r, Get<SpriteRenderer>("Wall").color.r);
+		GameObject shut = new GameObject("Shut");
+		shut.AddComponent<SpriteRenderer>().color = new Color(1, 1, 1);
+		shut.AddComponent<Collider2D>();
+		shut.AddComponent<ToggleObject>();
+		GameObject plate = new GameObject("Red Plate");
+		plate.AddComponent<SpriteRenderer>();
+		PressureSwitch red = plate.AddComponent<PressureSwitch>();
+		red.red = true;
+		red.targets = new[] { shut };
+		Do("wait 1");
+		Assert.Equal(new Color(0.6392157f, 0.2156863f, 0.2156863f, 0.05f), shut.GetComponent<SpriteRenderer>().color);
 		Key("Space");
 		Do("wait 5");
 		Assert.False(wall.enabled);
@@ -356,7 +377,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Rules_ScoresCapAtThreeBlackenAtZeroAndUnlockTakesTheFirstLockedLevel() {
+	public void Rules_ScoresCapAtThreeBlackenAtZeroAndUnlockTakesTheGivenLevel() {
 		Do("click Play", "wait 80");
 		GUILevelScript level = Get<GUILevelScript>("Level 1");
 		level.setScore(5);
@@ -364,6 +385,8 @@ public class GameTests {
 		level.setScore(0);
 		Assert.All(level.score, star => Assert.Equal(0, star.color.g));
 		Get<GameGUI>("UI Root").UnlockLevel(0);
+		Assert.True(Get<GUILevelScript>("Level 2").IsLocked());
+		Get<GameGUI>("UI Root").UnlockLevel(1);
 		Assert.False(Get<GUILevelScript>("Level 2").IsLocked());
 		Assert.False(Get<GUILevelScript>("Level 2").levelLock.activeSelf);
 	}
