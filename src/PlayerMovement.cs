@@ -116,20 +116,18 @@ public class PlayerMovement : MonoBehaviour {
 	
 	void FixedUpdate () {
 		frame++;
-		// Here leftDown holds the right arrow, so recording RIGHT with positive speed is
-		// consistent.
-		if(leftDown){
+		if(rightDown){
 			ghost.addAction(GhostRecord.RIGHT, frame);
 			Vector2 vel = rigidbody2D.velocity;
 			vel.x = speed;
 			rigidbody2D.velocity = vel;
-			leftDown = false;
-		} else if(rightDown){
+			rightDown = false;
+		} else if(leftDown){
 			ghost.addAction(GhostRecord.LEFT, frame);
 			Vector2 vel = rigidbody2D.velocity;
 			vel.x = -speed;
 			rigidbody2D.velocity = vel;
-			rightDown = false;
+			leftDown = false;
 		}
 		
 		if(horUp){
@@ -163,12 +161,12 @@ public class PlayerMovement : MonoBehaviour {
 		// Input is read here and applied in FixedUpdate, so the recorded frames match the fixed
 		// steps the ghosts replay on.
 		if(Input.GetKey(KeyCode.RightArrow)){
-			leftDown = true;
-			rightDown = false;
-		}
-		else if(Input.GetKey(KeyCode.LeftArrow)){
 			rightDown = true;
 			leftDown = false;
+		}
+		else if(Input.GetKey(KeyCode.LeftArrow)){
+			leftDown = true;
+			rightDown = false;
 		}
 		if(Input.GetKeyUp(KeyCode.LeftArrow) || Input.GetKeyUp(KeyCode.RightArrow)){
 			horUp = true;
