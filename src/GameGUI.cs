@@ -307,7 +307,7 @@ public class GameGUI : MonoBehaviour {
 	public void nextLevels(){
 	
 		// Slides the current page left and the next one in; both buttons stay off until
-		// disableButtons re-enables them after the 0.9 s tween.
+		// enableButtons turns them back on after the 0.9 s tween.
 		if(levelSelectPage < levelSelectPages.Length-1){
 			
 			Debug.Log(levelSelectPages.Length);
@@ -322,7 +322,7 @@ public class GameGUI : MonoBehaviour {
 
 			Debug.Log("Disabling Buttons");
 
-			StartCoroutine("disableButtons");
+			StartCoroutine("enableButtons");
 		}
 
 	}
@@ -343,7 +343,7 @@ public class GameGUI : MonoBehaviour {
 
 			Debug.Log("Disabling Buttons");
 
-			StartCoroutine("disableButtons");
+			StartCoroutine("enableButtons");
 		}
 	}
 
@@ -351,7 +351,7 @@ public class GameGUI : MonoBehaviour {
 	/// Waits one second, a little longer than the 0.9 s slide, then enables only the buttons that
 	/// have a page in their direction.
 	/// </summary>
-	IEnumerator disableButtons(){
+	IEnumerator enableButtons(){
 
 		yield return new WaitForSeconds(1);
 
