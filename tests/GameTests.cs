@@ -48,14 +48,14 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job01_StartFadesTheMenuInOnTheMainScreen() {
+	public void StartFadesTheMenuInOnTheMainScreen() {
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.True(Obj("Main Screen").activeSelf);
 		Assert.False(Obj("Fade").activeSelf);
 	}
 
 	[Fact]
-	public void Job02_MenuButtonsLeadToEachScreenAndBackAndQuit() {
+	public void MenuButtonsLeadToEachScreenAndBackAndQuit() {
 		foreach (var (button, screen, back) in new[] { ("Play", "Level Select Screen", "Levels Back"), ("Options", "Options Screen", "Options Back"), ("Credits", "Credits Screen", "Credits Back") }) {
 			Do("click " + button, "wait 80");
 			Assert.True(Obj(screen).activeSelf);
@@ -69,7 +69,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job03_PagesSlideWithTheirButtonsOffUntilTheSlideEnds() {
+	public void PagesSlideWithTheirButtonsOffUntilTheSlideEnds() {
 		Do("click Play", "wait 80");
 		UIButton prev = Get<UIButton>("Prev Page"), next = Get<UIButton>("Next Page");
 		Assert.False(prev.isEnabled);
@@ -91,7 +91,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job04_ALockedLevelStaysShutAndAFinishedOneShowsItsStarsAndUnlocksTheNext() {
+	public void ALockedLevelStaysShutAndAFinishedOneShowsItsStarsAndUnlocksTheNext() {
 		Do("click Play", "wait 80", "click Level 2", "wait 60");
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.True(Get<GUILevelScript>("Level 2").levelLock.activeSelf);
@@ -104,7 +104,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job05_EnteringALevelFadesAndShowsItsNameTipAndLives() {
+	public void EnteringALevelFadesAndShowsItsNameTipAndLives() {
 		Do("click Play", "wait 80", "click Level 1", "wait 5");
 		Assert.True(Obj("Fade").activeSelf);
 		Do("wait 55");
@@ -118,7 +118,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job06_ArrowsMoveAndStopUpJumpsFromTheGroundAndEveryActionIsRecorded() {
+	public void ArrowsMoveAndStopUpJumpsFromTheGroundAndEveryActionIsRecorded() {
 		EnterLevel1();
 		Hold("RightArrow", 10);
 		Do("wait 1");
@@ -137,7 +137,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job07_DeathWithALifeLeftRestartsWithAGhostThatReplaysTheRunOnTheSameFrames() {
+	public void DeathWithALifeLeftRestartsWithAGhostThatReplaysTheRunOnTheSameFrames() {
 		Do("click Play", "wait 80", "click Level 1");
 		FramesUntil(() => Application.loadedLevel == 2);
 		Do("press LeftArrow");
@@ -155,7 +155,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job08_SpaceTurnsThePlayerIntoAGhostAndRRestartsWithoutGhosts() {
+	public void SpaceTurnsThePlayerIntoAGhostAndRRestartsWithoutGhosts() {
 		EnterLevel1();
 		Key("Space");
 		Do("wait 1");
@@ -170,7 +170,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job09_TheExitSparklesWinsAndLeadsToTheNextLevelThenTheMenu() {
+	public void TheExitSparklesWinsAndLeadsToTheNextLevelThenTheMenu() {
 		EnterLevel1();
 		Assert.NotNull(Obj("Exit Particle(Clone)"));
 		SolveLevel1();
@@ -194,7 +194,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job10_ThePowerupOrbitsAndGivesOneAirJumpAfterLanding() {
+	public void ThePowerupOrbitsAndGivesOneAirJumpAfterLanding() {
 		EnterLevel1();
 		Vector3 centre = Obj("Powerup").transform.position, a = Obj("Orbit 1").transform.position, b = Obj("Orbit 2").transform.position;
 		Assert.Equal(0.3f, (float)Math.Sqrt((a.x - centre.x) * (a.x - centre.x) + (a.y - centre.y) * (a.y - centre.y)), 3);
@@ -210,7 +210,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job11_ThePlateHoldsItsTargetsUntilFiveStepsAfterItIsLeftAndTheWireTripsOnce() {
+	public void ThePlateHoldsItsTargetsUntilFiveStepsAfterItIsLeftAndTheWireTripsOnce() {
 		EnterLevel1();
 		Hold("RightArrow", 100);
 		Assert.Null(Obj("Trip Wire"));
@@ -240,7 +240,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job12_EscapePausesAndResumesWithOptionsBetweenAndQuitsToMain() {
+	public void EscapePausesAndResumesWithOptionsBetweenAndQuitsToMain() {
 		EnterLevel1();
 		Key("Escape");
 		Assert.Equal(0, Time.timeScale);
@@ -265,7 +265,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job13_SlidersSetTheVolumesEffectsPlayAndTheCrossFadeIsResetASecondAfterEntering() {
+	public void SlidersSetTheVolumesEffectsPlayAndTheCrossFadeIsResetASecondAfterEntering() {
 		Do("click Options", "wait 80", "slide SFX Volume 0.5", "slide Music Volume 0.25");
 		Assert.Equal(0.5f, SoundManager.sfxVolume);
 		Assert.Equal(0.25f, SoundManager.musicVolume);
@@ -282,7 +282,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job14_TheCameraFollowsInsideItsBoundsAndFadesInAndOut() {
+	public void TheCameraFollowsInsideItsBoundsAndFadesInAndOut() {
 		Do("click Play", "wait 80", "click Level 1");
 		FramesUntil(() => Application.loadedLevel == 2);
 		Do("wait 1");
@@ -301,7 +301,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job15_ThirtyGreyShapesFadeInAndOutInsideTheBounds() {
+	public void ThirtyGreyShapesFadeInAndOutInsideTheBounds() {
 		var shapes = Engine.objects.Where(g => g.name == "Background(Clone)").ToList();
 		Assert.Equal(30, shapes.Count);
 		float[] before = shapes.Select(s => s.GetComponent<BackgroundScript>().img.GetComponent<SpriteRenderer>().color.a).ToArray();
@@ -318,14 +318,14 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Job16_TheViewportCameraFitsBetweenItsCorners() {
+	public void TheViewportCameraFitsBetweenItsCorners() {
 		Camera camera = Get<Camera>("Viewport Camera");
 		Assert.Equal(new Rect(0.2f, 0.2f, 0.6f, 0.6f).ToString(), camera.rect.ToString());
 		Assert.Equal(0.6f, camera.orthographicSize, 3);
 	}
 
 	[Fact]
-	public void Job17_GhostSpawnerSkipSceneAndTheClock() {
+	public void GhostSpawnerSkipSceneAndTheClock() {
 		EnterLevel1();
 		Key("Space");
 		Do("wait 45");
